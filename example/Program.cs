@@ -110,8 +110,9 @@ public static class Program {
         AudioSource.played.Clear();
         foreach (tile t in ts) {
             Color k = t.renderer.material.color;
+            if (k.r == 1 && k.g == 1 && k.b == 1) continue;
             Vector3 s = Screen(t);
-            if (k.r != 1 || k.g != 1 || k.b != 1) Console.WriteLine($"{t.renderer.material.mainTexture.name} {s.x:0} {s.y:0} {k.r} {k.g} {k.b}");
+            Console.WriteLine($"{t.renderer.material.mainTexture.name} {s.x:0} {s.y:0} {k.r} {k.g} {k.b}");
         }
     }
 
