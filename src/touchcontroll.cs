@@ -16,13 +16,12 @@ public class touchcontroll : MonoBehaviour {
                 // Only touches shorter than 0.2 s count as taps, so orbit drags do not select
                 // tiles.
                 if (tTime < 0.2f){
-                    Ray ray=new Ray(Camera.main.ScreenPointToRay(touch[0].position).origin,Camera.main.ScreenPointToRay(touch[0].position).direction);
-                    RaycastHit hit=new RaycastHit();
+                    Ray ray=Camera.main.ScreenPointToRay(touch[0].position);
+                    RaycastHit hit;
                     // Only the first collider the ray hits is tested, so a tile behind another
                     // cannot be tapped.
                     if (Physics.Raycast(ray,out hit,1000f)){
-                        tile t=null;
-                        t = hit.collider.GetComponent<tile>();
+                        tile t = hit.collider.GetComponent<tile>();
                         if (t) t.OnFinger();                
                     }                
                 }
@@ -32,6 +31,6 @@ public class touchcontroll : MonoBehaviour {
             }
         }
         // The timer runs only between Began and Ended or Canceled of the first touch.
-        if (count)tTime += 1 * Time.deltaTime;
+        if (count)tTime += Time.deltaTime;
     }
 }
