@@ -32,11 +32,10 @@ public class game : MonoBehaviour {
             SetType(t.gameObject);
     }
     public virtual void SetType (GameObject g){
-        int rand=0;
         bool set=false;
         // Types 0..33 may be dealt up to four times each and types 34..41 once each, giving 136 +
         // 8 = 144 tiles; with more tiles than that, the retry recursion never ends.
-        rand=Random.Range(0,42);
+        int rand=Random.Range(0,42);
         if (rand <=33){
             if (used[rand] < 4){
                 g.renderer.material.mainTexture=tiles[rand];
@@ -59,9 +58,8 @@ public class game : MonoBehaviour {
     /// multiset of types is handed back out.
     /// </summary>
     public virtual void SetTypeShuffle (GameObject g){
-        int rand=0;
         bool set=false;
-        rand=Random.Range(0,42);
+        int rand=Random.Range(0,42);
         if (used[rand] > 0){
             g.renderer.material.mainTexture=tiles[rand];
             g.GetComponent<tile>().type=rand;
@@ -96,9 +94,7 @@ public class game : MonoBehaviour {
         used=new int[42];
         tile[] ts = FindObjectsOfType(typeof(tile)) as tile[];
         foreach (tile t in ts){
-            int a=0;
-            a=t.type;
-            used[a]++;
+            used[t.type]++;
         }        
         foreach (tile t in ts) SetTypeShuffle(t.gameObject);
         shuffles--;
