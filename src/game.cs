@@ -195,8 +195,8 @@ public class game : MonoBehaviour {
     /// <summary>
     /// 1 plays the selection sound, 2 the clearing sound; any other value plays nothing.
     /// </summary>
-    public virtual void PlaySound (int a) {
-        switch (a) {
+    public virtual void PlaySound (int sound) {
+        switch (sound) {
         case 1:        
             audio.PlayOneShot(selection);
             break;
